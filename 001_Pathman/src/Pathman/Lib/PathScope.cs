@@ -1,8 +1,8 @@
 namespace Pathman.Lib;
 /// <summary>
-/// User reads the current user's key, Machine the Session Manager key.
+/// User reads the current user's key, System the Session Manager key.
 /// </summary>
 public enum PathScope {
 	User,
-	Machine,
+	System,
 }

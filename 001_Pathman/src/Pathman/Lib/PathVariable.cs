@@ -283,7 +283,7 @@ public static class PathVariable {
 			//https://github.com/dotnet/runtime/blob/d222ecd3b9d72c5e9c8daee07eab1f28ac1b70ec/src/libraries/Common/src/System/Environment.Variables.CurrentUser.Windows.cs
 			//https://github.com/dotnet/runtime/blob/d222ecd3b9d72c5e9c8daee07eab1f28ac1b70ec/src/libraries/Common/src/System/Environment.Variables.LocalMachine.Windows.cs
 			PathScope.User => Registry.CurrentUser.OpenSubKey("Environment", writable),
-			PathScope.Machine => Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\Session Manager\Environment", writable),
+			PathScope.System => Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\Session Manager\Environment", writable),
 			_ => throw new UnreachableException($"Unknown path scope '{scope}'."),
 		};
 	}

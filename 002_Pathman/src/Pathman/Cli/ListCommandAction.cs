@@ -1,6 +1,6 @@
 /*
  * Reads the PATH entries for the chosen scope, optionally keeps only stale ones, then either
- * prints them one per line or pages through them on a ConsolePager. In paged mode each pass
+ * prints them one per line or pages through them on a ConsoleFrameRenderer. In paged mode each pass
  * rebuilds and redraws the whole screen, then waits for a key. It returns 1 for an empty PATH,
  * when no stale entries are found, or when the console is redirected, and 0 otherwise.
  */
@@ -66,7 +66,7 @@ internal sealed class ListCommandAction : SynchronousCommandLineAction
 
 		var page = 0;
 		Span<char> header = stackalloc char[64];
-		using var screen = new ConsolePager();
+		using var screen = new ConsoleFrameRenderer();
 
 		while (true)
 		{

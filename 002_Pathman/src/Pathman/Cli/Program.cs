@@ -56,7 +56,7 @@ internal static class Program
 		// several messages.
 		removeCommand.Validators.Add(ValidatePathsOrInteractive);
 		removeCommand.Validators.Add(ValidateCanChangePath);
-		removeCommand.Action = new RemoveCommandAction();
+		removeCommand.Action = new RemoveCommand();
 
 		var hasCommand = new Command("has", "Checks if a path exists in PATH")
 			{
@@ -64,31 +64,31 @@ internal static class Program
 				new Option<bool>("--quiet", "-q") { Description = "Only return 0 if the path exists, otherwise return 1" },
 				new Option<bool>("--glob", "-g") { Description = "Treat the path as a glob pattern and search for matches" }
 			};
-		hasCommand.Action = new HasCommandAction();
+		hasCommand.Action = new CheckCommand();
 
 		var pruneCommand = new Command("prune", "Removes paths that no longer exist or are empty directories from PATH")
 			{
 				new Option<PruneTarget>("--target", "-t") { Description = "Which stale paths to remove", DefaultValueFactory = _ => PruneTarget.All }
 			};
 		pruneCommand.Validators.Add(ValidateCanChangePath);
-		pruneCommand.Action = new PruneCommandAction();
+		pruneCommand.Action = new PruneCommand();
 
 		var dedupeCommand = new Command("dedupe", "Removes duplicate paths from PATH, keeping the spelling that uses variables like %USERPROFILE%")
 			{
 				new Option<bool>("--dry", "-d") { Description = "Only list the duplicates that would be removed, without changing PATH" }
 			};
 		dedupeCommand.Validators.Add(ValidateCanChangePath);
-		dedupeCommand.Action = new DedupeCommandAction();
+		dedupeCommand.Action = new DedupeCommand();
 
 		var sortCommand = new Command("sort", "Sorts PATH by the expanded paths, which changes the order in which Windows searches them")
 			{
-				new Option<PathSortKey>("--by", "-b") { Description = "What to sort the paths by", DefaultValueFactory = _ => PathSortKey.Path },
+				new Option<PathSortKey>("--by", "-b") { Description = "What to sort the paths by", DefaultValueFactory = _ => PathSortKey.Name },
 				new Option<bool>("--dry", "-d") { Description = "Only list the paths in their sorted order, without changing PATH" }
 			};
 		// ValidateCanChangePath lets a --dry run through without elevation, which only sort and
 		// dedupe can use because only they define --dry.
 		sortCommand.Validators.Add(ValidateCanChangePath);
-		sortCommand.Action = new SortCommandAction();
+		sortCommand.Action = new SortCommand();
 
 		var moveCommand = new Command("move", "Moves a path within PATH, which changes the order in which Windows searches it. Without a destination, choose one from a list")
 			{
@@ -105,7 +105,7 @@ internal static class Program
 		// the action.
 		moveCommand.Validators.Add(ValidateMove);
 		moveCommand.Validators.Add(ValidateCanChangePath);
-		moveCommand.Action = new MoveCommandAction();
+		moveCommand.Action = new MoveCommand();
 
 		var guiCommand = new Command("gui", "Opens the pathman GUI");
 		guiCommand.Action = new GuiCommandAction();
