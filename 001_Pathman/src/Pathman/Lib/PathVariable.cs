@@ -109,7 +109,7 @@ public static class PathVariable {
 			foreach (string entry in entries) {
 				int existing = -1;
 				for (int i = 0; i < count; ++i) {
-					if (IsSameEntry(filled[i], entry)) {
+					if (IsSameEntry(Environment.ExpandEnvironmentVariables(filled[i]), Environment.ExpandEnvironmentVariables(entry))) {
 						existing = i;
 						break;
 					}
