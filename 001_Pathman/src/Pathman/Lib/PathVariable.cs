@@ -29,6 +29,17 @@ public static class PathVariable {
 		};
 		return comparison;
 	}
+	/// <summary>
+	/// Compares two entries by their expansions with trailing separators trimmed, as Sort does.
+	/// </summary>
+	public static int Compare(string entry, string other, PathSortKey sortKey) {
+		//https://learn.microsoft.com/en-us/windows/win32/fileio/naming-a-file#maximum-path-length-limitation
+		Span<char> entryBuffer = stackalloc char[260];
+		Span<char> otherBuffer = stackalloc char[260];
+		using ExpandedEntry expandedEntry = new(entry, entryBuffer);
+		using ExpandedEntry expandedOther = new(other, otherBuffer);
+		return CompareExpanded(Path.TrimEndingDirectorySeparator(expandedEntry.Value), Path.TrimEndingDirectorySeparator(expandedOther.Value), sortKey);
+	}
 	internal static bool IsExpandable(string entry) {
 		//https://learn.microsoft.com/en-us/windows/win32/fileio/naming-a-file#maximum-path-length-limitation
 		Span<char> buffer = stackalloc char[260];

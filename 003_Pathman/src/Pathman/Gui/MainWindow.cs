@@ -22,11 +22,8 @@ using Pathman.Lib;
 using Windows.Win32;
 using Windows.Win32.Foundation;
 using Windows.Win32.Graphics.Gdi;
-using Windows.Win32.System.Com;
-using Windows.Win32.System.LibraryLoader;
 using Windows.Win32.UI.Controls;
 using Windows.Win32.UI.Input.KeyboardAndMouse;
-using Windows.Win32.UI.Shell;
 using Windows.Win32.UI.WindowsAndMessaging;
 using static Windows.Win32.PInvoke;
 using static Windows.Win32.UI.WindowsAndMessaging.WINDOW_STYLE;
@@ -224,6 +221,164 @@ internal static unsafe partial class MainWindow {
 		}
 		// A nonzero result means the key became a command and the message is consumed.
 		return PInvoke.TranslateAccelerator(_window, _accelerators, message) != 0;
+	}
+
+	/// <summary>
+	/// Opens the window on the given PATH and runs its message loop until the window is closed,
+	/// returning the code PostQuitMessage was given.
+	/// </summary>
+	public static int Run(PathScope scope) {
+		var controls = new INITCOMMONCONTROLSEX {
+			dwSize = (uint)sizeof(INITCOMMONCONTROLSEX),
+			dwICC = INITCOMMONCONTROLSEX_ICC.ICC_LISTVIEW_CLASSES | INITCOMMONCONTROLSEX_ICC.ICC_BAR_CLASSES
+				| INITCOMMONCONTROLSEX_ICC.ICC_STANDARD_CLASSES
+		};
+		PInvoke.InitCommonControlsEx(&controls);
+		_instance = PInvoke.GetModuleHandle(default);
+		const WINDOW_STYLE style = WS_OVERLAPPEDWINDOW | WS_CLIPCHILDREN;
+		fixed (char* className = WindowClassName)
+		fixed (char* title = WindowTitle) {
+			var windowClass = new WNDCLASSEXW {
+				cbSize = (uint)sizeof(WNDCLASSEXW),
+				style = WNDCLASS_STYLES.CS_HREDRAW | WNDCLASS_STYLES.CS_VREDRAW,
+				lpfnWndProc = &WindowProcedure,
+				hInstance = _instance,
+				hCursor = PInvoke.LoadCursor(default, PInvoke.IDC_ARROW),
+				hbrBackground = PInvoke.GetSysColorBrush(SYS_COLOR_INDEX.COLOR_WINDOW),
+				lpszClassName = className
+			};
+			// A window opened again in the same process finds the class already registered.
+			PInvoke.RegisterClassEx(&windowClass);
+			// WM_CREATE sets _window and builds the controls before CreateWindowEx returns.
+			PInvoke.CreateWindowEx(WINDOW_EX_STYLE.WS_EX_CONTROLPARENT, className, title, style, PInvoke.CW_USEDEFAULT,
+				PInvoke.CW_USEDEFAULT, PInvoke.CW_USEDEFAULT, PInvoke.CW_USEDEFAULT, HWND.Null, default, _instance, null);
+		}
+		// The client area starts at 960 by 720 pixels at 96 DPI, scaled, plus the frame and menu bar.
+		var bounds = new RECT { right = Scale(960), bottom = Scale(720) };
+		PInvoke.AdjustWindowRectExForDpi(&bounds, style, true, WINDOW_EX_STYLE.WS_EX_CONTROLPARENT, _dpi);
+		PInvoke.SetWindowPos(_window, HWND.Null, 0, 0, bounds.right - bounds.left, bounds.bottom - bounds.top,
+			SET_WINDOW_POS_FLAGS.SWP_NOMOVE | SET_WINDOW_POS_FLAGS.SWP_NOZORDER | SET_WINDOW_POS_FLAGS.SWP_NOACTIVATE);
+		ChangeScope(scope);
+		PInvoke.ShowWindow(_window, SHOW_WINDOW_CMD.SW_SHOWDEFAULT);
+		PInvoke.SetFocus(_listView);
+
+		// Accelerators come first, then the dialog keys: Tab between controls, and Enter as IDOK.
+		MSG message;
+		while ((int)PInvoke.GetMessage(&message, HWND.Null, 0, 0) > 0) {
+			if (TranslateAccelerator(&message) || PInvoke.IsDialogMessage(_window, &message)) {
+				continue;
+			}
+			PInvoke.TranslateMessage(&message);
+			PInvoke.DispatchMessage(&message);
+		}
+		return (int)message.wParam.Value;
+	}
+
+	static void CreateControls() {
+		// Controls are created in tab order. The list is an owner-data list: it holds only a
+		// count, and asks for each cell's text through LVN_GETDISPINFOW.
+		_viewCombo = CreateControl("COMBOBOX", string.Empty, WS_TABSTOP | WS_VSCROLL | (WINDOW_STYLE)PInvoke.CBS_DROPDOWNLIST,
+			ViewComboId, WINDOW_EX_STYLE.WS_EX_LEFT);
+		Win32.SendText(_viewCombo, PInvoke.CB_ADDSTRING, 0, "User");
+		Win32.SendText(_viewCombo, PInvoke.CB_ADDSTRING, 0, "System");
+		_pathEdit = CreateControl("EDIT", string.Empty, WS_TABSTOP | (WINDOW_STYLE)PInvoke.ES_AUTOHSCROLL, PathEditId,
+			WINDOW_EX_STYLE.WS_EX_CLIENTEDGE);
+		_addButton = CreateButton(AddButtonText, AddButtonId);
+		PInvoke.EnableWindow(_addButton, false);
+		_listView = CreateControl("SysListView32", string.Empty,
+			WS_TABSTOP | (WINDOW_STYLE)(PInvoke.LVS_REPORT | PInvoke.LVS_SHOWSELALWAYS | PInvoke.LVS_OWNERDATA), ListViewId,
+			WINDOW_EX_STYLE.WS_EX_CLIENTEDGE);
+		PInvoke.SendMessage(_listView, PInvoke.LVM_SETEXTENDEDLISTVIEWSTYLE, ListViewExtendedStyle, (nint)ListViewExtendedStyle);
+		PInvoke.SetWindowTheme(_listView, "Explorer", null);
+		InsertColumn(NumberColumn, "#", Scale(48));
+		InsertColumn(PathColumn, "Path", Scale(600));
+		InsertColumn(StatusColumn, "Status", Scale(110));
+		_removeButton = CreateButton(RemoveButtonText, RemoveButtonId);
+		_refreshButton = CreateButton("Refresh", RefreshButtonId);
+		_pruneButton = CreateButton(PruneButtonText, PruneButtonId);
+		_openFolderButton = CreateButton("Open Folder", OpenFolderButtonId);
+		_copyPathButton = CreateButton("Copy Path", CopyPathButtonId);
+		_copyExpandedPathButton = CreateButton("Copy Expanded Path", CopyExpandedPathButtonId);
+		_selectedHeading = CreateLabel("Selected entry");
+		_selectedPathLabel = CreateLabel("Path:");
+		_selectedPathEdit = CreateReadOnlyEdit();
+		_expandedPathLabel = CreateLabel("Expanded:");
+		_expandedPathEdit = CreateReadOnlyEdit();
+		_selectedStatusLabel = CreateLabel("Status:");
+		_selectedStatusValue = CreateLabel(string.Empty);
+		_statusBar = CreateControl("msctls_statusbar32", string.Empty, 0, 0, WINDOW_EX_STYLE.WS_EX_LEFT);
+		_menuBar = CreateMenuBar();
+		PInvoke.SetMenu(_window, _menuBar);
+		_accelerators = CreateAccelerators();
+	}
+
+	/// <summary>
+	/// F5 and the Alt keys the menus name. Del, Ctrl+C, Ctrl+Shift+C and Ctrl+A act on the list and
+	/// reach it through LVN_KEYDOWN, so the path box keeps them for its own text; Enter arrives as
+	/// IDOK.
+	/// </summary>
+	static HACCEL CreateAccelerators() {
+		const ACCEL_VIRT_FLAGS alt = ACCEL_VIRT_FLAGS.FVIRTKEY | ACCEL_VIRT_FLAGS.FALT;
+		Span<ACCEL> table = [
+			new ACCEL { fVirt = ACCEL_VIRT_FLAGS.FVIRTKEY, key = (ushort)VIRTUAL_KEY.VK_F5, cmd = RefreshButtonId },
+			new ACCEL { fVirt = alt, key = (ushort)VIRTUAL_KEY.VK_UP, cmd = MoveUpCommandId },
+			new ACCEL { fVirt = alt, key = (ushort)VIRTUAL_KEY.VK_DOWN, cmd = MoveDownCommandId },
+			new ACCEL { fVirt = alt, key = (ushort)VIRTUAL_KEY.VK_HOME, cmd = MoveToTopCommandId },
+			new ACCEL { fVirt = alt, key = (ushort)VIRTUAL_KEY.VK_END, cmd = MoveToBottomCommandId }
+		];
+		fixed (ACCEL* pointer = table) {
+			return PInvoke.CreateAcceleratorTable(pointer, table.Length);
+		}
+	}
+
+	static LRESULT HandleListViewNotification(NMHDR* header) {
+		switch (header->code) {
+		case PInvoke.LVN_GETDISPINFOW: {
+			// The text is cut to the list's buffer, keeping room for the terminating null.
+			var item = &((NMLVDISPINFOW*)header)->item;
+			if ((item->mask & LIST_VIEW_ITEM_FLAGS.LVIF_TEXT) != 0 && item->iItem >= 0 && item->iItem < VisibleEntries.Count
+				&& item->cchTextMax > 0) {
+				var index = VisibleEntries[item->iItem];
+				var text = item->iSubItem switch {
+					NumberColumn => (index + 1).ToString(CultureInfo.InvariantCulture),
+					PathColumn => _entries[index].Value,
+					_ => GetStatusText(_entries[index].Status)
+				};
+				var length = Math.Min(text.Length, item->cchTextMax - 1);
+				text.AsSpan(0, length).CopyTo(new Span<char>(item->pszText.Value, length));
+				item->pszText.Value[length] = '\0';
+			}
+			break;
+		}
+		case PInvoke.LVN_ITEMCHANGED when (((NMLISTVIEW*)header)->uChanged & LIST_VIEW_ITEM_FLAGS.LVIF_STATE) != 0:
+		case PInvoke.LVN_ODSTATECHANGED:
+			UpdateSelectionDetails();
+			break;
+		case PInvoke.LVN_COLUMNCLICK:
+			SortByColumn(((NMLISTVIEW*)header)->iSubItem);
+			break;
+		case PInvoke.NM_CUSTOMDRAW:
+			return CustomDrawItem((NMLVCUSTOMDRAW*)header);
+		case PInvoke.LVN_ITEMACTIVATE:
+			OpenSelectedFolder();
+			break;
+		case PInvoke.LVN_KEYDOWN: {
+			// The keys reach HandleCommand as menu commands do, with notification 0.
+			var control = PInvoke.GetKeyState((int)VIRTUAL_KEY.VK_CONTROL) < 0;
+			var shift = PInvoke.GetKeyState((int)VIRTUAL_KEY.VK_SHIFT) < 0;
+			var command = (VIRTUAL_KEY)((NMLVKEYDOWN*)header)->wVKey switch {
+				VIRTUAL_KEY.VK_DELETE when !control && !shift => RemoveButtonId,
+				VIRTUAL_KEY.VK_C when control => shift ? CopyExpandedPathButtonId : CopyPathButtonId,
+				VIRTUAL_KEY.VK_A when control && !shift => SelectAllCommandId,
+				_ => 0
+			};
+			if (command != 0) {
+				HandleCommand(command, 0);
+			}
+			break;
+		}
+		}
+		return new LRESULT(0);
 	}
 
 	static LRESULT HandleMessage(HWND window, uint message, WPARAM wParam, LPARAM lParam) {
@@ -1044,9 +1199,9 @@ internal static unsafe partial class MainWindow {
 		var remaining = new List<string>();
 		var removing = new List<string>();
 		// Each entry goes to exactly one list in PATH order, so remaining keeps the survivors in
-		// their order; IsStale with PruneTarget.EmptyDirectories decides which list.
+		// their order; IsStale with PruneTarget.All decides which list.
 		foreach (var entry in current) {
-			if (PathVariable.IsStale(entry, PruneTarget.EmptyDirectories)) {
+			if (PathVariable.IsStale(entry, PruneTarget.All)) {
 				removing.Add(entry);
 			} else {
 				remaining.Add(entry);

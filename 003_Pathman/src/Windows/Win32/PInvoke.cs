@@ -13,7 +13,7 @@ using Windows.Win32.UI.WindowsAndMessaging;
 namespace Windows.Win32
 {
     [GeneratedCode("Microsoft.Windows.CsWin32", "0.3.360+505d80fc4e.RR")]
-    internal static class PInvoke
+    internal static partial class PInvoke
     {
         [DllImport("COMCTL32.dll", EntryPoint = "DefSubclassProc", ExactSpelling = true)]
         [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]

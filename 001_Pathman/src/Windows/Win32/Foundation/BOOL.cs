@@ -32,4 +32,7 @@ internal readonly struct BOOL : IEquatable<BOOL> {
 
 	/// <include file='BOOL.xml' path='doc/member[@name="BOOL.op_Implicit(Windows.Win32.Foundation.BOOL)~bool"]/*' />
 	public static implicit operator bool(BOOL value) => value.Value != 0;
+
+	/// <include file='BOOL.xml' path='doc/member[@name="BOOL.op_Explicit(Windows.Win32.Foundation.BOOL)~int"]/*' />
+	public static explicit operator int(BOOL value) => value.Value;
 }

@@ -31,5 +31,17 @@ internal readonly struct HWND : IEquatable<HWND> {
 	public static unsafe explicit operator HWND(nint value)
 		=> new HWND(value.ToPointer());
 
+	/// <include file='HWND.xml' path='doc/member[@name="HWND.Null"]/*' />
+	internal static HWND Null => default;
+
+	/// <include file='HWND.xml' path='doc/member[@name="HWND.IsNull"]/*' />
+	internal unsafe bool IsNull => Value == default;
+
+	/// <include file='HWND.xml' path='doc/member[@name="HWND.op_Equality(HWND,HWND)"]/*' />
+	public static bool operator ==(HWND left, HWND right) => left.Equals(right);
+
+	/// <include file='HWND.xml' path='doc/member[@name="HWND.op_Inequality(HWND,HWND)"]/*' />
+	public static bool operator !=(HWND left, HWND right) => !(left == right);
+
 	internal static readonly HWND HWND_BROADCAST = (HWND)(nint)65535;
 }

@@ -26,4 +26,10 @@ internal readonly struct LPARAM : IEquatable<LPARAM> {
 
 	/// <inheritdoc />
 	public override string ToString() => $"0x{Value:x}";
+
+	/// <include file='LPARAM.xml' path='doc/member[@name="LPARAM.op_Implicit(nint)~Windows.Win32.Foundation.LPARAM"]/*' />
+	public static implicit operator LPARAM(nint value) => new LPARAM(value);
+
+	/// <include file='LPARAM.xml' path='doc/member[@name="LPARAM.op_Implicit(Windows.Win32.Foundation.LPARAM)~nint"]/*' />
+	public static implicit operator nint(LPARAM value) => value.Value;
 }

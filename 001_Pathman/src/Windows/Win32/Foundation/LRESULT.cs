@@ -10,6 +10,11 @@ internal readonly struct LRESULT : IEquatable<LRESULT> {
 	/// <include file='LRESULT.xml' path='doc/member[@name="LRESULT.Value"]/*' />
 	public readonly nint Value;
 
+	/// <include file='LRESULT.xml' path='doc/member[@name="LRESULT.LRESULT"]/*' />
+	public LRESULT(nint value) {
+		Value = value;
+	}
+
 	/// <include file='LRESULT.xml' path='doc/member[@name="LRESULT.Equals(LRESULT)"]/*' />
 	public bool Equals(LRESULT other) => Value == other.Value;
 

@@ -26,4 +26,10 @@ internal readonly struct WPARAM : IEquatable<WPARAM> {
 
 	/// <inheritdoc />
 	public override string ToString() => $"0x{Value:x}";
+
+	/// <include file='WPARAM.xml' path='doc/member[@name="WPARAM.op_Implicit(nuint)~Windows.Win32.Foundation.WPARAM"]/*' />
+	public static implicit operator WPARAM(nuint value) => new WPARAM(value);
+
+	/// <include file='WPARAM.xml' path='doc/member[@name="WPARAM.op_Implicit(Windows.Win32.Foundation.WPARAM)~nuint"]/*' />
+	public static implicit operator nuint(WPARAM value) => value.Value;
 }
