@@ -82,4 +82,158 @@ public sealed class MainWindowTests {
 		Assert.Equal("A PATH entry cannot contain ';'. Add each directory separately.", window.Command(Add));
 		Assert.Equal(3, Read().Length);
 	}
+
+	[Fact]
+	public void Remove_RemovesTheSelectedEntriesAfterConfirming() {
+		using var window = new WindowDriver(PathScope.User, @"C:\a", @"C:\b", @"C:\c");
+		window.Select(0, 2);
+		Assert.Equal("Remove these 2 entries from the user PATH?\n\nC:\\a\nC:\\c", window.Command(Remove, No));
+		Assert.Equal(3, Read().Length);
+		window.Command(Remove, Yes);
+		Assert.Equal([@"C:\b"], Read());
+		Assert.Equal("Removed 2 entries from the user PATH.", window.SettledStatus());
+		Assert.Equal([@"1 | C:\b | Missing"], window.Rows());
+	}
+
+	[Fact]
+	public void Refresh_ShowsAChangeMadeOutsideAndKeepsTheSelection() {
+		using var window = new WindowDriver(PathScope.User, @"C:\a", @"C:\b");
+		PathVariable.Write(PathScope.User, [@"C:\c", @"C:\a", @"C:\b"]);
+		window.Select(1);
+		window.Command(Refresh);
+		Assert.Equal(3, window.Rows().Length);
+		Assert.Equal([2], window.SelectedRows());
+	}
+
+	[Fact]
+	public void Prune_RemovesMissingAndEmptyEntriesAfterConfirming() {
+		using var window = new WindowDriver(PathScope.User, Missing, Existing, Empty);
+		Assert.Equal($"Remove 2 missing or empty entries from the user PATH?\n\n{Missing}\n{Empty}", window.Command(Prune, No));
+		Assert.Equal(3, Read().Length);
+		window.Command(Prune, Yes);
+		Assert.Equal([Existing], Read());
+		Assert.Equal("Removed 2 missing or empty entries from the user PATH.", window.SettledStatus());
+		Assert.Equal("The user PATH has no missing or empty directories.", window.Command(Prune));
+	}
+
+	[Fact]
+	public void Sort_WritesTheSortedPathAfterConfirming() {
+		using var window = new WindowDriver(PathScope.User, @"C:\bb", @"C:\c", @"C:\aaa");
+		Assert.StartsWith("Sort the user PATH by name?", window.Command(SortByName, No));
+		Assert.Equal([@"C:\bb", @"C:\c", @"C:\aaa"], Read());
+		window.Command(SortByName, Yes);
+		Assert.Equal([@"C:\aaa", @"C:\bb", @"C:\c"], Read());
+		Assert.Equal("Sorted the user PATH by name.", window.SettledStatus());
+		window.Command(SortByLength, Yes);
+		Assert.Equal([@"C:\c", @"C:\bb", @"C:\aaa"], Read());
+		Assert.Equal([@"1 | C:\c | Missing", @"2 | C:\bb | Missing", @"3 | C:\aaa | Missing"], window.Rows());
+		Assert.Equal("The user PATH is already sorted by length.", window.Command(SortByLength));
+	}
+
+	[Fact]
+	public void ColumnClicks_OrderTheViewButNotThePath() {
+		using var window = new WindowDriver(PathScope.User, @"C:\b", Existing, @"C:\a", Empty);
+		window.ClickColumn(1);
+		Assert.Equal([@"3 | C:\a | Missing", @"1 | C:\b | Missing"], window.Rows()[..2]);
+		window.ClickColumn(2);
+		Assert.Equal([$"2 | {Existing} | OK", @"1 | C:\b | Missing", @"3 | C:\a | Missing", $"4 | {Empty} | Empty"], window.Rows());
+		window.ClickColumn(2);
+		Assert.Equal([$"4 | {Empty} | Empty", @"3 | C:\a | Missing", @"1 | C:\b | Missing", $"2 | {Existing} | OK"], window.Rows());
+		window.ClickColumn(0);
+		Assert.Equal("1 | C:\\b | Missing", window.Rows()[0]);
+		Assert.Equal([@"C:\b", Existing, @"C:\a", Empty], Read());
+	}
+
+	[Fact]
+	public void Move_ByTheMenuTheContextMenuAndAltKeys() {
+		using var window = new WindowDriver(PathScope.User, @"C:\a", @"C:\b", @"C:\c", @"C:\d");
+		window.Select(2);
+		window.Command(MoveUp);
+		Assert.Equal([@"C:\a", @"C:\c", @"C:\b", @"C:\d"], Read());
+		Assert.Equal(@"Moved C:\c up in the user PATH.", window.SettledStatus());
+		Assert.Equal([1], window.SelectedRows());
+		window.Command(MoveToTop);
+		Assert.Equal([@"C:\c", @"C:\a", @"C:\b", @"C:\d"], Read());
+		window.Select(0, 1);
+		window.Command(MoveToBottom);
+		Assert.Equal([@"C:\b", @"C:\d", @"C:\c", @"C:\a"], Read());
+		Assert.Equal("Moved 2 entries to the bottom of the user PATH.", window.SettledStatus());
+		window.Command(MoveDown);
+		Assert.Equal([@"C:\b", @"C:\d", @"C:\c", @"C:\a"], Read());
+
+		window.ContextMenu('d');
+		Assert.Equal([@"C:\b", @"C:\d", @"C:\c", @"C:\a"], Read());
+		window.Select(0);
+		window.ContextMenu('d');
+		Assert.Equal([@"C:\d", @"C:\b", @"C:\c", @"C:\a"], Read());
+		Assert.Equal([1], window.SelectedRows());
+
+		// Alt+Up and Alt+End, as the keyboard sends them.
+		window.Press(0x12, 0x26);
+		Wait(() => Read()[0] == @"C:\b");
+		window.Press(0x12, 0x23);
+		Wait(() => Read()[3] == @"C:\b");
+		Assert.Equal([@"C:\d", @"C:\c", @"C:\a", @"C:\b"], Read());
+	}
+
+	[Fact]
+	public void OpenAndCopy_ActOnTheSelectedEntries() {
+		using var window = new WindowDriver(PathScope.User, @"%SystemRoot%", Existing, Missing);
+		window.Select(0, 2);
+		window.Command(CopyPath);
+		Assert.Equal($"%SystemRoot%\r\n{Missing}", ClipboardText());
+		Assert.Equal("Copied 2 paths to the clipboard.", window.Status());
+		window.Select(0);
+		window.Command(CopyExpandedPath);
+		var windows = Environment.GetEnvironmentVariable("SystemRoot");
+		Assert.Equal(windows, ClipboardText());
+		Assert.Equal($"Copied {windows} to the clipboard.", window.Status());
+		// Ctrl+C in the list copies too.
+		window.Select(1);
+		window.Press(0x11, 0x43);
+		Wait(() => ClipboardText() == Existing);
+
+		Assert.Null(window.Command(OpenFolder));
+		window.Command(SelectAll);
+		Assert.Equal([0, 1, 2], window.SelectedRows());
+		Assert.NotNull(window.Command(About, Ok));
+	}
+
+	[Fact]
+	public void Edits_RefuseAPathChangedOutsideAndRefresh() {
+		using var window = new WindowDriver(PathScope.User, @"C:\b", @"C:\a");
+		PathVariable.Write(PathScope.User, [@"C:\b", @"C:\a", @"C:\c"]);
+		Assert.Equal("The user PATH was changed outside pathman. The list has been refreshed, please try again.", window.Command(SortByName));
+		Assert.Equal([@"C:\b", @"C:\a", @"C:\c"], Read());
+		Assert.Equal(3, window.Rows().Length);
+	}
+
+	[Fact]
+	public void MoveTo_PutsTheSelectionBeforeOrAfterThePickedEntry() {
+		using var window = new WindowDriver(PathScope.User, @"C:\a", @"C:\b", @"C:\c", @"C:\d", @"C:\e");
+		window.Select(0, 2);
+		window.MoveToTarget(2, after: true, Ok);
+		Assert.Equal([@"C:\b", @"C:\d", @"C:\e", @"C:\a", @"C:\c"], Read());
+		Assert.Equal([3, 4], window.SelectedRows());
+		Assert.Equal(@"Moved 2 entries after C:\e in the user PATH.", window.SettledStatus());
+		window.Select(2);
+		window.MoveToTarget(0, after: false, Ok);
+		Assert.Equal([@"C:\e", @"C:\b", @"C:\d", @"C:\a", @"C:\c"], Read());
+		Assert.Equal(@"Moved C:\e before C:\b in the user PATH.", window.SettledStatus());
+		window.MoveToTarget(3, after: true, Cancel);
+		Assert.Equal([@"C:\e", @"C:\b", @"C:\d", @"C:\a", @"C:\c"], Read());
+	}
+
+	[Theory]
+	[InlineData("--user", "User")]
+	[InlineData("--system", "System")]
+	public void GuiCommand_StartsTheWindowOnTheChosenPath(string flag, string view) {
+		Assert.Equal((0, string.Empty), CommandLineTests.Run("gui", flag));
+		nint window = 0;
+		Wait(() => (window = FindWindowW("Pathman.MainWindow", null)) != 0 && GetWindowThreadProcessId(window, out var process) != 0
+			&& process != Environment.ProcessId);
+		Wait(() => Text(GetDlgItem(window, ViewCombo)) == view);
+		PostMessageW(window, WM_CLOSE, 0, 0);
+		Wait(() => !IsWindow(window));
+	}
 }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Pathman.Gui;
 using Pathman.Lib;
@@ -40,7 +41,10 @@ sealed unsafe class WindowDriver : IDisposable {
 	public nint Control(int id) => GetDlgItem(Window, id);
 
 	public void Dispose() {
-		// The filter is static state, so it is cleared before the window closes.
+		// The filter and the notifier's flag are static state: the filter is cleared, and a
+		// notification still running finishes, before the window closes.
+		var notifying = typeof(MainWindow).GetField("_isNotifying", BindingFlags.NonPublic | BindingFlags.Static)!;
+		Wait(() => !(bool)notifying.GetValue(null)!);
 		Type(string.Empty);
 		PostMessageW(Window, WM_CLOSE, 0, 0);
 		_thread.Join();
@@ -118,14 +122,10 @@ sealed unsafe class WindowDriver : IDisposable {
 		dialog.Wait();
 	}
 
-	/// <summary>Clicks a column header as the mouse does.</summary>
+	/// <summary>Clicks a column header: the list tells the window with LVN_COLUMNCLICK.</summary>
 	public void ClickColumn(int column) {
-		var header = SendMessageW(Control(List), 0x101F, 0, 0);
-		var bounds = stackalloc int[4];
-		SendMessageW(header, 0x1207, column, (nint)bounds);
-		var position = ((bounds[1] + bounds[3]) / 2 << 16) | (bounds[0] + bounds[2]) / 2;
-		SendMessageW(header, 0x0201, 1, position);
-		SendMessageW(header, 0x0202, 0, position);
+		var click = new NMLISTVIEW { hdr = new NMHDR { hwndFrom = new((void*)Control(List)), idFrom = List, code = 4294967188 }, iItem = -1, iSubItem = column };
+		SendMessageW(Window, 0x004E, List, (nint)(&click));
 	}
 
 	public void Select(params int[] rows) {
@@ -178,9 +178,10 @@ sealed unsafe class WindowDriver : IDisposable {
 		return Status();
 	}
 
+	/// <summary>A window's text through WM_GETTEXT, which also reaches another process's controls.</summary>
 	internal static string Text(nint window) {
 		var buffer = stackalloc char[1024];
-		return new string(buffer, 0, GetWindowTextW(window, buffer, 1024));
+		return new string(buffer, 0, (int)SendMessageW(window, 0x000D, 1024, (nint)buffer));
 	}
 
 	internal static nint FindWindow(uint threadId, string className) {
@@ -236,13 +237,12 @@ sealed unsafe class WindowDriver : IDisposable {
 	[DllImport("user32.dll")] internal static extern bool PostMessageW(nint window, uint message, nint wParam, nint lParam);
 	[DllImport("user32.dll")] internal static extern nint GetDlgItem(nint window, int id);
 	[DllImport("user32.dll")] static extern bool IsWindowVisible(nint window);
-	[DllImport("user32.dll")] static extern bool IsWindow(nint window);
+	[DllImport("user32.dll")] internal static extern bool IsWindow(nint window);
 	[DllImport("user32.dll")] internal static extern uint GetWindowThreadProcessId(nint window, out uint processId);
 	[DllImport("user32.dll")] static extern bool EnumThreadWindows(uint threadId, EnumWindowsProc callback, nint parameter);
 	[DllImport("user32.dll")] static extern bool EnumChildWindows(nint parent, EnumWindowsProc callback, nint parameter);
 	[DllImport("user32.dll")] static extern int GetClassNameW(nint window, char* buffer, int length);
-	[DllImport("user32.dll")] static extern int GetWindowTextW(nint window, char* buffer, int length);
-	[DllImport("user32.dll")] internal static extern nint FindWindowW(char* className, char* title);
+	[DllImport("user32.dll", CharSet = CharSet.Unicode)] internal static extern nint FindWindowW(string className, string? title);
 	[DllImport("user32.dll")] internal static extern void keybd_event(byte key, byte scan, uint flags, nuint extra);
 	[DllImport("user32.dll")] internal static extern bool SetForegroundWindow(nint window);
 	[DllImport("user32.dll")] static extern bool OpenClipboard(nint owner);
