@@ -50,7 +50,7 @@ internal static unsafe class MoveToWindow {
 				lpfnWndProc = &WindowProcedure,
 				hInstance = instance,
 				hCursor = PInvoke.LoadCursor(default, PInvoke.IDC_ARROW),
-				hbrBackground = PInvoke.GetSysColorBrush(SYS_COLOR_INDEX.COLOR_WINDOW),
+				hbrBackground = PInvoke.GetSysColorBrush(SYS_COLOR_INDEX.COLOR_BTNFACE),
 				lpszClassName = className
 			};
 			PInvoke.RegisterClassEx(&windowClass);

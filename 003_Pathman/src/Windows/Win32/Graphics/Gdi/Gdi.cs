@@ -104,5 +104,6 @@ namespace Windows.Win32.Graphics.Gdi
     {
         COLOR_WINDOW = 5,
         COLOR_WINDOWTEXT = 8,
+        COLOR_BTNFACE = 15,
     }
 }
