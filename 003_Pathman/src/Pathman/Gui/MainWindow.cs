@@ -1705,7 +1705,7 @@ internal static unsafe partial class MainWindow {
 	/// The product is taken in 64 bits and divided with truncation: 26 at 120 DPI is 3120 / 96 =
 	/// 32.5, giving 32.
 	/// </summary>
-	static int Scale(int value, uint dpi) => (int)(value * (long)dpi / 96);
+	internal static int Scale(int value, uint dpi) => (int)(value * (long)dpi / 96);
 
 	/// <summary>
 	/// Low and high 16 bits of a message parameter, as used for WM_COMMAND and WM_DPICHANGED.

@@ -36,7 +36,7 @@ internal static unsafe class MoveToWindow {
 		_confirmed = null;
 		var instance = (HINSTANCE)PInvoke.GetModuleHandle(default);
 		var dpi = PInvoke.GetDpiForWindow(owner);
-		int Scale(int value) => (int)(value * (long)dpi / 96);
+		int Scale(int value) => MainWindow.Scale(value, dpi);
 
 		// The dialog is centred over its owner, at 560 by 420 pixels at 96 DPI.
 		PInvoke.GetWindowRect(owner, out var ownerBounds);
