@@ -172,7 +172,8 @@ public sealed class MainWindowTests {
 		window.Press(0x12, 0x26);
 		Wait(() => Read()[0] == @"C:\b");
 		window.Press(0x12, 0x23);
-		Wait(() => Read()[3] == @"C:\b");
+		// The keys arrive on their own time: the change is done once its notification is.
+		Wait(() => window.Status() == @"Moved C:\b to the bottom of the user PATH.");
 		Assert.Equal([@"C:\d", @"C:\c", @"C:\a", @"C:\b"], Read());
 	}
 

@@ -28,7 +28,8 @@ sealed unsafe class WindowDriver : IDisposable {
 	public WindowDriver(PathScope scope, params string[] entries) {
 		PathVariable.Write(scope, entries);
 		var previous = Handle;
-		_thread = new Thread(() => MainWindow.Run(scope));
+		// A window left open by a failed test must not keep the test program from ending.
+		_thread = new Thread(() => MainWindow.Run(scope)) { IsBackground = true };
 		_thread.SetApartmentState(ApartmentState.STA);
 		_thread.Start();
 		Wait(() => Handle != previous && IsWindowVisible(Handle));
@@ -44,10 +45,13 @@ sealed unsafe class WindowDriver : IDisposable {
 		// The filter and the notifier's flag are static state: the filter is cleared, and a
 		// notification still running finishes, before the window closes.
 		var notifying = typeof(MainWindow).GetField("_isNotifying", BindingFlags.NonPublic | BindingFlags.Static)!;
-		Wait(() => !(bool)notifying.GetValue(null)!);
-		Type(string.Empty);
-		PostMessageW(Window, WM_CLOSE, 0, 0);
-		_thread.Join();
+		try {
+			Wait(() => !(bool)notifying.GetValue(null)!);
+			Type(string.Empty);
+		} finally {
+			PostMessageW(Window, WM_CLOSE, 0, 0);
+			_thread.Join();
+		}
 	}
 
 	/// <summary>
