@@ -114,18 +114,25 @@ public static class PathVariable {
 	/// </summary>
 	public static string[] RemoveDuplicates(string[] entries, out List<string> duplicates) {
 		string[] filled = ArrayPool<string>.Shared.Rent(entries.Length);
+		//Each kept entry's expansion sits beside it, expanded once as Sort does; a replacement expands the same.
+		string[] expandedFilled = ArrayPool<string>.Shared.Rent(entries.Length);
 		int count = 0;
 		duplicates = [];
 		try {
+			Span<char> buffer = stackalloc char[260];
 			foreach (string entry in entries) {
+				string expanded;
+				using (ExpandedEntry expandedEntry = new(entry, buffer))
+					expanded = new(expandedEntry.Value);
 				int existing = -1;
 				for (int i = 0; i < count; ++i) {
-					if (IsSameEntry(Environment.ExpandEnvironmentVariables(filled[i]), Environment.ExpandEnvironmentVariables(entry))) {
+					if (IsSameEntry(expandedFilled[i], expanded)) {
 						existing = i;
 						break;
 					}
 				}
 				if (existing < 0) {
+					expandedFilled[count] = expanded;
 					filled[count++] = entry;
 					continue;
 				}
@@ -142,6 +149,7 @@ public static class PathVariable {
 		}
 		finally {
 			ArrayPool<string>.Shared.Return(filled, clearArray: true);
+			ArrayPool<string>.Shared.Return(expandedFilled, clearArray: true);
 		}
 	}
 	public static string[] Sort(string[] entries, PathSortKey sortKey) {
