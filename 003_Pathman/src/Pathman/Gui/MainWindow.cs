@@ -1710,7 +1710,7 @@ internal static unsafe partial class MainWindow {
 	/// <summary>
 	/// Low and high 16 bits of a message parameter, as used for WM_COMMAND and WM_DPICHANGED.
 	/// </summary>
-	static int LowWord(nuint value) => (int)(value & 0xFFFF);
+	internal static int LowWord(nuint value) => (int)(value & 0xFFFF);
 
-	static uint HighWord(nuint value) => (uint)((value >> 16) & 0xFFFF);
+	internal static uint HighWord(nuint value) => (uint)((value >> 16) & 0xFFFF);
 }

@@ -128,8 +128,8 @@ internal static unsafe class MoveToWindow {
 		case PInvoke.WM_COMMAND:
 			// OK, Enter and a double click on a target confirm; Cancel and Esc, which arrives as
 			// IDCANCEL, close the dialog without a move.
-			var id = (int)(wParam.Value & 0xFFFF);
-			var notification = (uint)(wParam.Value >> 16) & 0xFFFF;
+			var id = MainWindow.LowWord(wParam.Value);
+			var notification = MainWindow.HighWord(wParam.Value);
 			if (id == (int)MESSAGEBOX_RESULT.IDOK || id == TargetListId && notification == PInvoke.LBN_DBLCLK) {
 				_confirmed = true;
 			} else if (id == (int)MESSAGEBOX_RESULT.IDCANCEL) {
