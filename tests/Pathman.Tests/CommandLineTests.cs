@@ -166,6 +166,7 @@ public sealed class CommandLineTests {
 	[InlineData("Use only one of '--up', '--down', '--top', '--bottom' and '--to'.\n", "move", "C:\\a", "--up", "--top")]
 	[InlineData("'--before' and '--after' cannot be used together.\n'--before' and '--after' only work with '--to'.\n", "move", "C:\\a", "--before", "--after")]
 	[InlineData("Specify the path to move.\n", "move", "--bottom")]
+	[InlineData("Specify the path to move.\n", "move", "--to", "C:\\a")]
 	public void ParseErrors_PrintTheValidatorsMessage(string message, params string[] args) {
 		PathVariable.Write(PathScope.User, [@"C:\a"]);
 		Assert.Equal((1, message), Run(args));
