@@ -22,9 +22,9 @@ internal sealed class MoveCommand : SynchronousCommandLineAction
 		}
 
 
-		string? paths = parseResult.GetValue<string>("path");
+		string? argument = parseResult.GetValue<string>("path");
 		// The path is optional. Without it, index 0 is only where the picker's cursor starts.
-		string? path = paths is null ? null : Program.ResolvePath(paths);
+		string? path = argument is null ? null : Program.ResolvePath(argument);
 
 		int entryIndex = path is null ? 0 : FindEntry(entries, path);
 		if (entryIndex < 0)
@@ -81,10 +81,10 @@ internal sealed class MoveCommand : SynchronousCommandLineAction
 
 				bool after = parseResult.GetValue<bool>("--after");
 				// The entry goes before the target unless --after is given.
-				var placeBefore = after ? MovePlacement.After : MovePlacement.Before;
+				var placement = after ? MovePlacement.After : MovePlacement.Before;
 
-				movedEntries = PathVariable.MoveTo(entries, selection, targetIndex, placeBefore);
-				destinationText = placeBefore.ToString().ToLowerInvariant() + " " + entries[targetIndex];
+				movedEntries = PathVariable.MoveTo(entries, selection, targetIndex, placement);
+				destinationText = placement.ToString().ToLowerInvariant() + " " + entries[targetIndex];
 			}
 			else if (up)
 			{

@@ -241,20 +241,20 @@ internal static class Program
 
 	private static void ValidateMove(CommandResult commandResult)
 	{
-		// usesTo counts the destination choices: 1 for --to plus 1 for each arrow flag, so "--up
-		// --to X" gives 2 and is rejected.
-		var usesTo = commandResult.GetValue<string>("--to") is not null ? 1 : 0;
+		// destinations counts the destination choices: 1 for --to plus 1 for each arrow flag, so
+		// "--up --to X" gives 2 and is rejected.
+		var destinations = commandResult.GetValue<string>("--to") is not null ? 1 : 0;
 		string[] arrows = ["--up", "--down", "--top", "--bottom"];
 
 		foreach (var option in arrows)
 		{
 			if (commandResult.GetValue<bool>(option))
 			{
-				usesTo++;
+				destinations++;
 			}
 		}
 
-		if (usesTo > 1)
+		if (destinations > 1)
 		{
 			commandResult.AddError("Use only one of '--up', '--down', '--top', '--bottom' and '--to'.");
 		}
@@ -276,7 +276,7 @@ internal static class Program
 
 		// A destination needs a path to act on; when neither is given, the command passes and the
 		// action handles it.
-		if (usesTo > 0 && commandResult.GetValue<string>("path") is null)
+		if (destinations > 0 && commandResult.GetValue<string>("path") is null)
 		{
 			commandResult.AddError("Specify the path to move.");
 		}

@@ -248,19 +248,18 @@ internal sealed class RemoveCommand : SynchronousCommandLineAction
 							targetPaths.Add(entries[index]);
 					}
 
-					// Despite its name, this holds the text of the confirmation prompt.
-					var remainingEntries = new StringBuilder();
-					remainingEntries.AppendLine($"Remove {targetPaths.Count} {(targetPaths.Count == 1 ? "entry" : "entries")} from PATH?");
-					remainingEntries.AppendLine();
+					var prompt = new StringBuilder();
+					prompt.AppendLine($"Remove {targetPaths.Count} {(targetPaths.Count == 1 ? "entry" : "entries")} from PATH?");
+					prompt.AppendLine();
 
 					foreach (string path in targetPaths)
-						remainingEntries.AppendLine(path);
+						prompt.AppendLine(path);
 
-					remainingEntries.AppendLine();
-					remainingEntries.Append("Press Y to remove, or any other key to go back to the list.");
+					prompt.AppendLine();
+					prompt.Append("Press Y to remove, or any other key to go back to the list.");
 
 					Clear();
-					Out.Write(remainingEntries);
+					Out.Write(prompt);
 
 					if (ReadKey(true).Key == ConsoleKey.Y)
 					{
