@@ -103,7 +103,7 @@ internal static unsafe partial class MainWindow {
 	/// A private message in the WM_APP range, posted by the notifier thread when it is done so that
 	/// the follow-up runs on the window's thread.
 	/// </summary>
-	const uint ChangeNotifiedMessage = (uint)WM_APP + 1;
+	const uint ChangeNotifiedMessage = WM_APP + 1;
 
 	/// <summary>
 	/// SS_NOPREFIX shows '&amp;' literally, SS_ENDELLIPSIS cuts long text with an ellipsis and
@@ -213,7 +213,7 @@ internal static unsafe partial class MainWindow {
 	/// drop-down list instead of moving entries.
 	/// </summary>
 	public static bool TranslateAccelerator(MSG* message) {
-		if (message->message == (uint)WM_SYSKEYDOWN
+		if (message->message == WM_SYSKEYDOWN
 			&& ((nint)message->wParam.Value == (nint)VIRTUAL_KEY.VK_UP
 				|| (nint)message->wParam.Value == (nint)VIRTUAL_KEY.VK_DOWN)
 			&& PInvoke.GetFocus() == _viewCombo) {
@@ -386,17 +386,17 @@ internal static unsafe partial class MainWindow {
 		// _window is set first because CreateControl parents every control to it; the DPI must be
 		// known before CreateFonts sizes the fonts, and the fonts must exist before ApplyFonts
 		// hands them out.
-		case (uint)WM_CREATE:
+		case WM_CREATE:
 			_window = window;
 			_dpi = PInvoke.GetDpiForWindow(window);
 			CreateFonts();
 			CreateControls();
 			ApplyFonts();
 			return new LRESULT(0);
-		case (uint)WM_SIZE:
+		case WM_SIZE:
 			Layout();
 			return new LRESULT(0);
-		case (uint)WM_GETMINMAXINFO: {
+		case WM_GETMINMAXINFO: {
 			// The minimum is 820 by 600 at 96 DPI, scaled, so 1230 by 900 at 144 DPI; the DPI is
 			// asked of the window rather than taken from _dpi, since this message can come before
 			// WM_CREATE sets it.
@@ -406,7 +406,7 @@ internal static unsafe partial class MainWindow {
 			sizes->ptMinTrackSize.Y = Scale(600, dpi);
 			return new LRESULT(0);
 		}
-		case (uint)WM_DPICHANGED: {
+		case WM_DPICHANGED: {
 			// The high word of wParam carries the new DPI; fonts are rebuilt for it, and resizing
 			// to the suggested rectangle lets WM_SIZE lay the controls out again at the new scale.
 			_dpi = HighWord(wParam.Value);
@@ -419,11 +419,11 @@ internal static unsafe partial class MainWindow {
 				SET_WINDOW_POS_FLAGS.SWP_NOZORDER | SET_WINDOW_POS_FLAGS.SWP_NOACTIVATE);
 			return new LRESULT(0);
 		}
-		case (uint)WM_COMMAND:
+		case WM_COMMAND:
 			// The low word is the control or menu id, the high word the notification code.
 			HandleCommand(LowWord(wParam.Value), HighWord(wParam.Value));
 			return new LRESULT(0);
-		case (uint)WM_NOTIFY: {
+		case WM_NOTIFY: {
 			var header = (NMHDR*)lParam.Value;
 			// Only the list view's notifications are handled here; the rest fall through to
 			// DefWindowProc.
@@ -432,7 +432,7 @@ internal static unsafe partial class MainWindow {
 			}
 			break;
 		}
-		case (uint)WM_CONTEXTMENU:
+		case WM_CONTEXTMENU:
 			// wParam names the window that was clicked; right-clicks elsewhere get the default
 			// handling.
 			if (new HWND((void*)wParam.Value) == _listView) {
@@ -440,12 +440,12 @@ internal static unsafe partial class MainWindow {
 				return new LRESULT(0);
 			}
 			break;
-		case (uint)WM_INITMENU:
+		case WM_INITMENU:
 			// Sent just before a menu opens, so the enabled and checked states reflect the
 			// selection at that moment.
 			UpdateMenuItems();
 			return new LRESULT(0);
-		case (uint)WM_CTLCOLORSTATIC: {
+		case WM_CTLCOLORSTATIC: {
 			var deviceContext = new HDC((void*)wParam.Value);
 			var control = (HWND)lParam.Value;
 			// Read-only edits also send this message and are left to the default so they keep
@@ -462,7 +462,7 @@ internal static unsafe partial class MainWindow {
 			}
 			break;
 		}
-		case (uint)WM_CTLCOLORBTN:
+		case WM_CTLCOLORBTN:
 			// Buttons paint their surrounding background with the window colour, matching the
 			// static controls.
 			return new LRESULT((nint)PInvoke.GetSysColorBrush(SYS_COLOR_INDEX.COLOR_WINDOW).Value);
@@ -480,7 +480,7 @@ internal static unsafe partial class MainWindow {
 				}
 			}
 			return new LRESULT(0);
-		case (uint)WM_DESTROY:
+		case WM_DESTROY:
 			// Fonts and the accelerator table are released here, and the quit message ends the
 			// message loop.
 			ReleaseFonts();
@@ -603,7 +603,7 @@ internal static unsafe partial class MainWindow {
 		fixed (char* textPointer = text) {
 			// Controls start at zero size and are placed by Layout; for a child window the id
 			// travels in the menu parameter.
-			return PInvoke.CreateWindowEx(extendedStyle, (PCWSTR)classPointer, (PCWSTR)textPointer,
+			return PInvoke.CreateWindowEx(extendedStyle, classPointer, textPointer,
 				WS_CHILD | WS_VISIBLE | style, 0, 0, 0, 0, _window, (HMENU)(nint)id, _instance, null);
 		}
 	}
@@ -624,7 +624,7 @@ internal static unsafe partial class MainWindow {
 				mask = LVCOLUMNW_MASK.LVCF_FMT | LVCOLUMNW_MASK.LVCF_WIDTH | LVCOLUMNW_MASK.LVCF_TEXT,
 				fmt = LVCOLUMNW_FORMAT.LVCFMT_LEFT,
 				cx = width,
-				pszText = (PWSTR)pointer
+				pszText = pointer
 			};
 			// The column structure and the pinned text only need to live for the synchronous
 			// SendMessage.
@@ -1077,7 +1077,7 @@ internal static unsafe partial class MainWindow {
 			return -1;
 		}
 		// Starting from -1 finds the first selected row; -1 comes back when nothing is selected.
-		var row = (int)PInvoke.SendMessage(_listView, PInvoke.LVM_GETNEXTITEM, (WPARAM)(nuint)unchecked((nuint)(-1)),
+		var row = (int)PInvoke.SendMessage(_listView, PInvoke.LVM_GETNEXTITEM, (WPARAM)unchecked((nuint)(-1)),
 			(LPARAM)2).Value;
 		return row >= 0 && row < VisibleEntries.Count ? row : -1;
 	}
@@ -1473,25 +1473,25 @@ internal static unsafe partial class MainWindow {
 		AppendMenuItem(file, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
 		AppendMenuItem(file, MENU_ITEM_FLAGS.MF_BYCOMMAND, ExitCommandId, "E&xit\tAlt+F4");
 
-		var path = PInvoke.CreatePopupMenu();
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_BYCOMMAND, AddButtonId, "&Add");
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_BYCOMMAND, RemoveButtonId, "&Remove...\tDel");
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
-		AppendMoveMenuItems(path, MENU_ITEM_FLAGS.MF_BYCOMMAND);
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_BYCOMMAND, CopyPathButtonId, "&Copy Path\tCtrl+C");
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_BYCOMMAND, CopyExpandedPathButtonId,
+		var edit = PInvoke.CreatePopupMenu();
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_BYCOMMAND, AddButtonId, "&Add");
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_BYCOMMAND, RemoveButtonId, "&Remove...\tDel");
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
+		AppendMoveMenuItems(edit, MENU_ITEM_FLAGS.MF_BYCOMMAND);
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_BYCOMMAND, CopyPathButtonId, "&Copy Path\tCtrl+C");
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_BYCOMMAND, CopyExpandedPathButtonId,
 			"Copy E&xpanded Path\tCtrl+Shift+C");
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_BYCOMMAND, SelectAllCommandId, "Select A&ll\tCtrl+A");
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_BYCOMMAND, PruneButtonId, "&Prune Invalid Paths...");
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_BYCOMMAND, SelectAllCommandId, "Select A&ll\tCtrl+A");
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_SEPARATOR, 0, string.Empty);
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_BYCOMMAND, PruneButtonId, "&Prune Invalid Paths...");
 		var sort = PInvoke.CreatePopupMenu();
 		AppendMenuItem(sort, MENU_ITEM_FLAGS.MF_BYCOMMAND, SortByNameCommandId, "By &Name...");
 		AppendMenuItem(sort, MENU_ITEM_FLAGS.MF_BYCOMMAND, SortByLengthCommandId, "By &Length...");
 		// The Sort submenu is nested in the Edit menu; for MF_POPUP the id parameter carries the
 		// submenu's handle.
-		AppendMenuItem(path, MENU_ITEM_FLAGS.MF_POPUP, (nuint)sort.Value, "&Sort");
+		AppendMenuItem(edit, MENU_ITEM_FLAGS.MF_POPUP, (nuint)sort.Value, "&Sort");
 
 		var view = PInvoke.CreatePopupMenu();
 		AppendMenuItem(view, MENU_ITEM_FLAGS.MF_BYCOMMAND, UserViewCommandId, "&User PATH");
@@ -1502,7 +1502,7 @@ internal static unsafe partial class MainWindow {
 
 		var bar = PInvoke.CreateMenu();
 		AppendMenuItem(bar, MENU_ITEM_FLAGS.MF_POPUP, (nuint)file.Value, "&File");
-		AppendMenuItem(bar, MENU_ITEM_FLAGS.MF_POPUP, (nuint)path.Value, "&Edit");
+		AppendMenuItem(bar, MENU_ITEM_FLAGS.MF_POPUP, (nuint)edit.Value, "&Edit");
 		AppendMenuItem(bar, MENU_ITEM_FLAGS.MF_POPUP, (nuint)view.Value, "&View");
 		AppendMenuItem(bar, MENU_ITEM_FLAGS.MF_POPUP, (nuint)help.Value, "&Help");
 		return bar;
@@ -1520,7 +1520,7 @@ internal static unsafe partial class MainWindow {
 
 	static void AppendMenuItem(HMENU menu, MENU_ITEM_FLAGS flags, nuint id, string text) {
 		fixed (char* pointer = text) {
-			PInvoke.AppendMenu(menu, flags, id, (PCWSTR)pointer);
+			PInvoke.AppendMenu(menu, flags, id, pointer);
 		}
 	}
 
