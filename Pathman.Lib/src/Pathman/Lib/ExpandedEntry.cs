@@ -16,19 +16,19 @@ internal readonly ref struct ExpandedEntry {
 			return;
 		//https://learn.microsoft.com/en-us/windows/win32/api/winbase/nf-winbase-expandenvironmentstringsw#remarks
 		//The maximum size for the expanded string value is 32KB, including the terminating null character. If the string is larger than 32KB, the return value (requiredBufferLength) is 0, and nothing is copied to the lpDst buffer.
-		uint returned = Expand(entry, buffer);
+		uint requiredBufferLength = Expand(entry, buffer);
 		//On success, requiredBufferLength includes the terminating null character, but the expanded Value excludes it.
-		if (returned > buffer.Length) {
+		if (requiredBufferLength > buffer.Length) {
 			//The returned count includes the terminating null character.
-			_rentedBuffer = ArrayPool<char>.Shared.Rent((int)returned);
+			_rentedBuffer = ArrayPool<char>.Shared.Rent((int)requiredBufferLength);
 			buffer = _rentedBuffer;
 			//That was just a probe to determine the required buffer length, repeat the call with a bigger buffer.
-			returned = Expand(entry, buffer);
+			requiredBufferLength = Expand(entry, buffer);
 		}
 		// Zero means the expansion failed. If a second call still needs more room, Value also
 		// stays the raw entry.
-		if (returned is > 0 and <= int.MaxValue && returned <= buffer.Length)
-			Value = buffer[..((int)returned - 1)];
+		if (requiredBufferLength is > 0 and <= int.MaxValue && requiredBufferLength <= buffer.Length)
+			Value = buffer[..((int)requiredBufferLength - 1)];
 	}
 	public ReadOnlySpan<char> Value { get; }
 	public void Dispose() {

@@ -21,13 +21,12 @@ public static class PathVariable {
 		RecurseSubdirectories = false,
 	};
 	private static int CompareExpanded(ReadOnlySpan<char> entry, ReadOnlySpan<char> other, PathSortKey sortKey) {
-		int comparison = sortKey switch {
+		return sortKey switch {
 			PathSortKey.Name => entry.CompareTo(other, StringComparison.OrdinalIgnoreCase),
 			//The name ordinally breaks ties between equal lengths.
 			PathSortKey.Length => entry.Length == other.Length ? entry.CompareTo(other, StringComparison.OrdinalIgnoreCase) : entry.Length.CompareTo(other.Length),
 			_ => throw new UnreachableException($"Unknown sort key '{sortKey}'."),
 		};
-		return comparison;
 	}
 	/// <summary>
 	/// Compares two entries by their expansions with trailing separators trimmed, as Sort does.
